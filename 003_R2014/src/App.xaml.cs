@@ -1,0 +1,9 @@
+namespace R2014
+{
+    /// <summary>
+    /// Logica di interazione per App.xaml
+    /// </summary>
+    public partial class App : System.Windows.Application
+    {
+    }
+}
