@@ -894,9 +894,9 @@ namespace PFS2021
 
         /// <summary>
         /// Stock for one SKU: sum of QTA over every invoice row with that exact SKU, minus QTAPFS
-        /// of the first treatment row whose SKU contains it. For example, purchases of 10 and 5 and
-        /// a first matching treatment of 2.5 give "12,500" (or "12.500", by the current culture,
-        /// since "F3" keeps three decimals).
+        /// of every treatment row whose SKU contains it; a treatment with no quantity is skipped.
+        /// For example, purchases of 10 and 5 and treatments of 2.5 and 1 give "11,500" (or
+        /// "11.500", by the current culture, since "F3" keeps three decimals).
         /// </summary>
         public string CalcolaGiacenzaDiMagazzino(string sku)
         {
@@ -930,10 +930,9 @@ namespace PFS2021
                 if (data1[i].vet[iSKU1].Contains(sku))
                 {
                     string qtaPfs = data1[i].vet[iQtaPfs1];
-                    // An empty quantity ends the scan, so later treatment rows for the same SKU
-                    // are never subtracted.
+                    // A treatment row with no quantity is skipped.
                     if (string.IsNullOrEmpty(qtaPfs))
-                        break;
+                        continue;
                     try
                     {
                         qtaTot = qtaTot - Convert.ToDouble(qtaPfs);
@@ -943,9 +942,6 @@ namespace PFS2021
                         qtaTot = 0;
                         continue;
                     }
-                    // Only the first treatment row with a readable quantity is subtracted; the
-                    // loop stops after it.
-                    break;
                 }
             }
             rimanenza = qtaTot.ToString("F3");
