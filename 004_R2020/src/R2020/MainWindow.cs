@@ -194,9 +194,8 @@ namespace R2020
             // The slider value is a 1-based position and position p shows lista[p - 1], so the
             // stored index always follows the slider, not the previous click.
             index = (int)slPosition.Value;
-            // Stepping stops at index Count - 1. With 10 entries the furthest this button reaches
-            // is position 9, which shows lista[8].
-            if (index < lista.Count - 1)
+            // Stepping stops at position Count, which shows the last line, lista[Count - 1].
+            if (index < lista.Count)
             {
                 index++;
                 tbDisplay.Text = lista[index-1];
@@ -286,10 +285,10 @@ namespace R2020
         private void slPosition_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             int ind = (int)slPosition.Value;
-            // Clamps the position into 1..Count - 1.
+            // Clamps the position into 1..Count.
             if (ind < 1) ind = 1;
-            if (ind > lista.Count - 1) ind = (lista.Count - 1);
-            // Reached when lista has fewer than two entries, so no line is shown.
+            if (ind > lista.Count) ind = (lista.Count);
+            // Reached when lista is empty, so no line is shown.
             if (ind < 1) return;
             tbDisplay.Text = lista[ind - 1];
         }
