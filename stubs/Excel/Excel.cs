@@ -180,6 +180,12 @@ namespace Microsoft.Office.Interop.Excel
                 {
                     return string.Empty;
                 }
+                CellType tipo = cell.CellType == CellType.Formula ? foglio.evaluator.EvaluateFormulaCell(cell) : cell.CellType;
+                if (tipo == CellType.Numeric && cell.CellStyle.DataFormat == 0)
+                {
+                    // General, as Excel shows it: DataFormatter would leave out the zero before the decimal separator.
+                    return cell.NumericCellValue.ToString("0.##########", CultureInfo.CurrentCulture);
+                }
                 return foglio.formatter.FormatCellValue(cell, foglio.evaluator);
             }
         }
