@@ -35,6 +35,11 @@ namespace METEL
             public string GiorniLavorativi { get; set; }
             public string TempoMinimoDiFornitura { get; set; }
             public string Nota { get; set; }
+
+            public Codici Copia()
+            {
+                return (Codici)MemberwiseClone();
+            }
         }
 
         List<Codici> listaCodici;
@@ -150,6 +155,8 @@ namespace METEL
                 if (line != null)
                 {
                     string[] items = line.Split(';');
+                    // A blank or short line has no article: it is skipped.
+                    if (items.Length < 5) continue;
 
                     Codici codice = new Codici();
 
@@ -337,11 +344,11 @@ namespace METEL
                 iK++;
             }
 
-            // The cutoff is 9 while the drive array holds 10 entries, so this flag follows the
-            // loop counter, not whether the last path tested exists.
-            if (iK >= 9)
+            // The flag follows whether the last path tested exists, on any of the ten drives.
+            if (File.Exists(PathThunderbird) == false)
             {
                 IsThunderbirdPresent = false;
+                khomeDirThunderbird = null;
             }
 
             //Ricerca il programma una directory di sistema
@@ -386,9 +393,8 @@ namespace METEL
             string Subject = string.Format(@"{0} - Richiesta di Offerta del {1}", m_RagioneSociale, System.DateTime.Now.ToShortDateString()).Replace("\"", "'");
             string mailTo = string.Format(@"{0}", "ordini@fornitore.example");
 
-            // khomeDirThunderbird is given a value at declaration and is never set to null, so
-            // this branch is always taken and the message below is never shown. When no install is
-            // found, the process is started without compose arguments on the last path tried.
+            // khomeDirThunderbird stays null when no install is found: then the message below is
+            // shown and nothing is started.
             if (khomeDirThunderbird != null)
             {
                 System.Diagnostics.Process processMail = new System.Diagnostics.Process();
@@ -460,6 +466,7 @@ namespace METEL
             for (int i = 0; i < arrRow.Length; i++)
             {
                 Codici codicePezzo = new Codici();
+                quantita = -1;
 
                 // A single pass of Replace turns double spaces into single ones, so runs of three
                 // or more spaces still leave empty words.
@@ -467,8 +474,9 @@ namespace METEL
                 string[] arrWord = arrRow[i].Split(' ');
 
                 // Every word is checked. The last word found in the catalogue wins as the code,
-                // and the word after it is the quantity, or 1 when it is the last word. When no
-                // word is in the catalogue, the first two words are used as code and quantity.
+                // and the word after it is the quantity, or 1 when it is the last word; the words
+                // that are not in the catalogue leave it. When no word is in the catalogue, the
+                // first two words are used as code and quantity.
                 for (int j=0; j< arrWord.Length; j++)
                 {
                     string c =string.Copy(arrWord[j]);
@@ -486,12 +494,12 @@ namespace METEL
                             codicePezzo.Quantita = "1";
                         }
                     }
-                    else if (arrWord.Length > 1)
+                    else if (quantita < 0 && arrWord.Length > 1)
                     {
                         codicePezzo.Codice = arrWord[0];
                         codicePezzo.Quantita = arrWord[1];
                     }
-                    else
+                    else if (quantita < 0)
                     {
                         codicePezzo.Codice = arrWord[0];
                         codicePezzo.Quantita = "1";
@@ -557,11 +565,10 @@ namespace METEL
             {
                 if (s.Codice.Equals(codice))
                 {
-                    if (string.IsNullOrEmpty(s.Quantita) == false)
-                        s.Quantita = (Convert.ToInt32(s.Quantita) + 1).ToString();
-
                     try
                     {
+                        if (string.IsNullOrEmpty(s.Quantita) == false)
+                            s.Quantita = (Convert.ToDouble(s.Quantita) + 1).ToString();
                         Double qt = Convert.ToDouble(s.Quantita);
                         Double sc;
                         if(!string.IsNullOrEmpty(s.ScontoTotale))
@@ -641,7 +648,7 @@ namespace METEL
             {
                 // The index is taken into listaCodiciFiltro, which is filled in step with the
                 // ListView, so both must be cleared and filled together.
-                Codici codiceSelezionato = listaCodiciFiltro[index];
+                Codici codiceSelezionato = listaCodiciFiltro[index].Copia();
 
                 int ID = 0;
 
@@ -651,9 +658,9 @@ namespace METEL
                     s.ID=ID.ToString();
                     if (s.Codice.Equals(codiceSelezionato.Codice))
                     {
-                        s.Quantita = (Convert.ToInt32(s.Quantita) + 1).ToString();
                         try
                         {
+                            s.Quantita = (Convert.ToDouble(s.Quantita) + 1).ToString();
                             Double qt = Convert.ToDouble(s.Quantita);
                             Double sc;
                             if (!string.IsNullOrEmpty(s.ScontoTotale))
@@ -692,8 +699,8 @@ namespace METEL
 
                     }
 
-                    // The catalogue object itself is added, not a copy, so later edits in the cart
-                    // also change the search results.
+                    // A copy of the catalogue entry is added, so edits in the cart leave the
+                    // catalogue as it is.
                     listaCodiciCarrello.Add(codiceSelezionato);
                 }
             }
@@ -714,9 +721,8 @@ namespace METEL
                 {
                     ID++;
                     s.ID = ID.ToString();
-                    // The row is matched by code text, not by the selected index, so every cart
-                    // row with that code is updated.
-                    if (s.Codice.Equals(tbCodiceCarrello.Text))
+                    // The selected row is updated, its code included.
+                    if (ID - 1 == index)
                     {
                         s.Codice = tbCodiceCarrello.Text;
                         s.Quantita = tbQuantitaCarrello.Text;
@@ -747,7 +753,7 @@ namespace METEL
                     listaCodiciCarrello.RemoveAt(index);
                 }
             }
-            // If no existing row matched, a new row is added without a catalogue price, so its net
+            // With no row selected, a new row is added without a catalogue price, so its net
             // values stay empty.
             if (IsAggiornato == false)
             {
@@ -849,7 +855,11 @@ namespace METEL
                 // Data starts at row 2 under the template header. Columns 4 and 5 are never
                 // written here; column 3 holds the options.
                 MySheet.Cells[RIGA, 1].Value = i.ToString();
-                MySheet.Cells[RIGA, 2].Value = c.Codice;
+                // CaricaCarrello joins the options to the code; column 2 keeps the code alone.
+                string codice = c.Codice;
+                if (!string.IsNullOrEmpty(c.Opzioni) && codice.EndsWith(" " + c.Opzioni))
+                    codice = codice.Substring(0, codice.Length - c.Opzioni.Length - 1);
+                MySheet.Cells[RIGA, 2].Value = codice;
                 MySheet.Cells[RIGA, 3].Value = c.Opzioni;
                 MySheet.Cells[RIGA, 6].Value = c.Quantita;
                 MySheet.Cells[RIGA, 7].Value = c.Descrizione;
@@ -863,9 +873,9 @@ namespace METEL
                 MySheet.Cells[RIGA, 15].Value = c.Sconto2;
             }
 
-            // This loop runs exactly once and writes an empty row after the last item, so the
-            // sheet does not keep stale rows from an earlier, longer save beyond that first row.
-            for (int k = 0; k < 1; k++)
+            // The rows after the last item are emptied up to row 250, the last that CaricaCarrello
+            // reads, so no row of an earlier, longer save is loaded again.
+            for (int k = RIGA; k < 250; k++)
             {
                 RIGA++;
                 MySheet.Cells[RIGA, 1].Value = string.Empty;
@@ -1083,6 +1093,9 @@ namespace METEL
 
                 lwListaCodiciCarrello.Items.Clear();
                 listaCodiciCarrello.Clear();
+                // The emptied cart belongs to no file until it is archived again.
+                m_FileOfferta = string.Empty;
+                fileCarrello = string.Empty;
             }
         }
 
