@@ -396,8 +396,8 @@ namespace PFS2021
                 }
             }
 
-            // Missing headers only raise a message; the index stays -1 and a later vet[-1] access
-            // throws.
+            // Each missing header raises a message. Without DATA or SKU no row can be read, so
+            // the load stops there.
             if (iData == -1)
             {
                 System.Windows.MessageBox.Show("Manca il campo DATA");
@@ -460,6 +460,16 @@ namespace PFS2021
             if (iCostoUnitario == -1)
             {
                 System.Windows.MessageBox.Show("Manca il campo COSTO UNITARIO");
+            }
+
+            if (iData == -1 || iSKU == -1)
+            {
+                listaFatture.Clear();
+                MyBook.Close();
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(MyBook);
+                MyApp.Quit();
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(MyApp);
+                return lista;
             }
           
             // After the loop col is the number of header cells found, up to 500.
@@ -747,6 +757,17 @@ namespace PFS2021
                 System.Windows.MessageBox.Show("Manca il campo FIRMA");
             }
 
+            // Without DATA or SKU no row can be read, and without QTAPFS no stock: the load stops.
+            if (iData1 == -1 || iSKU1 == -1 || iQtaPfs1 == -1)
+            {
+                listaTrattamenti.Clear();
+                MyBook.Close();
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(MyBook);
+                MyApp.Quit();
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(MyApp);
+                return lista;
+            }
+
             numeroCampi1 = col;
             while (MySheet.Cells[i, 2].Text != string.Empty)
             {
@@ -894,7 +915,7 @@ namespace PFS2021
 
         /// <summary>
         /// Stock for one SKU: sum of QTA over every invoice row with that exact SKU, minus QTAPFS
-        /// of every treatment row whose SKU contains it; a treatment with no quantity is skipped.
+        /// of every treatment row with that SKU; a row with no readable quantity is skipped.
         /// For example, purchases of 10 and 5 and treatments of 2.5 and 1 give "11,500" (or
         /// "11.500", by the current culture, since "F3" keeps three decimals).
         /// </summary>
@@ -915,9 +936,7 @@ namespace PFS2021
                     }
                     catch (Exception)
                     {
-                        // An unparsable quantity resets the running total to zero instead of
-                        // skipping only that row.
-                        qtaTot = 0;
+                        // A row with an unparsable quantity is skipped.
                         continue;
                     }
                     
@@ -925,9 +944,8 @@ namespace PFS2021
             }
             for (int i = 0; i < data1.Count; i++)
             {
-                // Matching is by substring here but by equality on the invoice side, so a short
-                // SKU also matches treatment rows of longer SKUs that contain it.
-                if (data1[i].vet[iSKU1].Contains(sku))
+                // Matching is by equality, as on the invoice side.
+                if (data1[i].vet[iSKU1].Equals(sku))
                 {
                     string qtaPfs = data1[i].vet[iQtaPfs1];
                     // A treatment row with no quantity is skipped.
@@ -939,7 +957,6 @@ namespace PFS2021
                     }
                     catch (Exception)
                     {
-                        qtaTot = 0;
                         continue;
                     }
                 }
