@@ -182,6 +182,7 @@ namespace R2020
                 if (line.Length == 0) break;
                 lista.Add(line);
             }
+            reader.Close();
             return ret;
         }
 
@@ -226,8 +227,8 @@ namespace R2020
             }
             else if (mistery == "5° mistero." && tbDisplay.Text.Contains("Salve Regina")) // ultimo pezzo della Corona
             {
-                // No branch starts from "Passo", so it stays until the window is recreated.
-                // Changing the prayer in cbMisteri does not reset it.
+                // No branch starts from "Passo", so it stays until another prayer is chosen in
+                // cbMisteri.
                 mistery = "Passo";
             }
             if (mistery != "")
@@ -266,6 +267,9 @@ namespace R2020
             // The same ret - 1 rule as in the constructor applies here.
             slPosition.Maximum = ret - 1;
             index = -1;
+            mistery = "";
+            btGo.Content = "Avanti";
+            slPosition.Value = 1;
         }
 
         private void cbText_SelectionChanged(object sender, SelectionChangedEventArgs e)
