@@ -984,8 +984,9 @@ namespace PFS2021
             // The +1 skips the header row at data[0] to line combo entries up with data rows.
             indiceNumeroFattura = cbFattura.SelectedIndex + 1;
             
-            // The check is on the combo index, so the last combo entry still maps within data.
-            if (cbFattura.SelectedIndex < 0 || cbFattura.SelectedIndex > data.Count - 1)
+            // The check is on the combo index, so the last combo entry still maps within data. A
+            // column that the load found missing leaves the label and the list as they are.
+            if (cbFattura.SelectedIndex < 0 || cbFattura.SelectedIndex > data.Count - 1 || iNumeroFattura == -1 || iDescrizione == -1 || iUM == -1)
             {
                 return;
             }
@@ -1027,7 +1028,7 @@ namespace PFS2021
             // Same header offset as the invoice combo.
             indiceNumeroFattura1 = cbFattura1.SelectedIndex + 1;
             
-            if (cbFattura1.SelectedIndex < 0 || cbFattura1.SelectedIndex > data1.Count - 1)
+            if (cbFattura1.SelectedIndex < 0 || cbFattura1.SelectedIndex > data1.Count - 1 || iH2OHL == -1 || iQTAPFSHL == -1 || iUM == -1)
             {
                 return;
             }
