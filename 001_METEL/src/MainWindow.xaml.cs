@@ -875,7 +875,7 @@ namespace METEL
 
             // The rows after the last item are emptied up to row 250, the last that CaricaCarrello
             // reads, so no row of an earlier, longer save is loaded again.
-            for (int k = RIGA; k < 250; k++)
+            while (RIGA < 250)
             {
                 RIGA++;
                 MySheet.Cells[RIGA, 1].Value = string.Empty;
