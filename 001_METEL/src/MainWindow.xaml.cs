@@ -77,7 +77,7 @@ namespace METEL
             // m_dir is the folder that contains bin, with a trailing backslash; FILES and CARRELLI
             // are resolved from it. If "\bin" is missing from the path, LastIndexOf gives -1 and
             // m_dir becomes empty.
-            m_dir = string.Format("{0}", baseDir.Substring(0, baseDir.LastIndexOf("\\bin") + 1));
+            m_dir = baseDir.Substring(0, baseDir.LastIndexOf("\\bin") + 1);
             Form_Load();
         }
 
@@ -391,7 +391,7 @@ namespace METEL
                 }
             }
             string Subject = string.Format(@"{0} - Richiesta di Offerta del {1}", m_RagioneSociale, System.DateTime.Now.ToShortDateString()).Replace("\"", "'");
-            string mailTo = string.Format(@"{0}", "ordini@fornitore.example");
+            string mailTo = "ordini@fornitore.example";
 
             // khomeDirThunderbird stays null when no install is found: then the message below is
             // shown and nothing is started.
@@ -479,8 +479,7 @@ namespace METEL
                 // first two words are used as code and quantity.
                 for (int j=0; j< arrWord.Length; j++)
                 {
-                    string c =string.Copy(arrWord[j]);
-                    if (IsInLista(listaCodici,c)==true)
+                    if (IsInLista(listaCodici,arrWord[j])==true)
                     {
                         quantita = j;
                         if (quantita < (arrWord.Length - 1))
@@ -923,11 +922,11 @@ namespace METEL
                 // File names follow "<client> - Carrello_YYYY_MM_DD_N.xls". CaricaListaCarrelli
                 // only probes N from 1 to 9, so a tenth cart on the same day is created but never
                 // listed.
-                fileCarrello = m_dir + @"CARRELLI\" + m_RagioneSociale + " - Carrello_" + Anno.ToString() + "_" + Mese.ToString() + "_" + Giorno.ToString() + "_" + iNumero.ToString() + ".xls";
+                fileCarrello = m_dir + @"CARRELLI\" + m_RagioneSociale + " - Carrello_" + Anno + "_" + Mese + "_" + Giorno + "_" + iNumero.ToString() + ".xls";
                 while (File.Exists(fileCarrello))
                 {
                     iNumero++;
-                    fileCarrello = m_dir + @"CARRELLI\" + m_RagioneSociale + " - Carrello_" + Anno.ToString() + "_" + Mese.ToString() + "_" + Giorno.ToString() + "_" + iNumero.ToString() + ".xls";
+                    fileCarrello = m_dir + @"CARRELLI\" + m_RagioneSociale + " - Carrello_" + Anno + "_" + Mese + "_" + Giorno + "_" + iNumero.ToString() + ".xls";
                 }
                 // The new cart starts as a copy of the Carrello.xls template, so SalvaCarrello
                 // finds the header and layout it expects.
