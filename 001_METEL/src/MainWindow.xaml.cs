@@ -328,7 +328,7 @@ namespace METEL
             StampaHTML(listaCodiciCarrello, m_FileHtml, m_RagioneSociale, "", 1);
 
 
-            string khomeDirThunderbird = @"C:\thunderbird\";
+            string homeDirThunderbird = @"C:\thunderbird\";
             bool IsThunderbirdPresent = true;
 
             //Ricerca il programma su diversi caratteri logici
@@ -348,7 +348,7 @@ namespace METEL
             if (File.Exists(PathThunderbird) == false)
             {
                 IsThunderbirdPresent = false;
-                khomeDirThunderbird = null;
+                homeDirThunderbird = null;
             }
 
             //Ricerca il programma una directory di sistema
@@ -358,7 +358,7 @@ namespace METEL
                 if (File.Exists(PathThunderbird))
                 {
                     IsThunderbirdPresent = true;
-                    khomeDirThunderbird = @"C:\Program Files (x86)\Mozilla Thunderbird\";
+                    homeDirThunderbird = @"C:\Program Files (x86)\Mozilla Thunderbird\";
                 }
                 else
                 {
@@ -366,7 +366,7 @@ namespace METEL
                     if (File.Exists(PathThunderbird))
                     {
                         IsThunderbirdPresent = true;
-                        khomeDirThunderbird = @"C:\Programmi (x86)\Mozilla Thunderbird\";
+                        homeDirThunderbird = @"C:\Programmi (x86)\Mozilla Thunderbird\";
                     }
                 }
             }
@@ -378,7 +378,7 @@ namespace METEL
                 if (File.Exists(PathThunderbird))
                 {
                     IsThunderbirdPresent = true;
-                    khomeDirThunderbird = @"C:\Program Files\Mozilla Thunderbird\";
+                    homeDirThunderbird = @"C:\Program Files\Mozilla Thunderbird\";
                 }
                 else
                 {
@@ -386,16 +386,16 @@ namespace METEL
                     if (File.Exists(PathThunderbird))
                     {
                         IsThunderbirdPresent = true;
-                        khomeDirThunderbird = @"C:\Programmi\Mozilla Thunderbird\";
+                        homeDirThunderbird = @"C:\Programmi\Mozilla Thunderbird\";
                     }
                 }
             }
             string Subject = string.Format(@"{0} - Richiesta di Offerta del {1}", m_RagioneSociale, System.DateTime.Now.ToShortDateString()).Replace("\"", "'");
             string mailTo = "ordini@fornitore.example";
 
-            // khomeDirThunderbird stays null when no install is found: then the message below is
+            // homeDirThunderbird stays null when no install is found: then the message below is
             // shown and nothing is started.
-            if (khomeDirThunderbird != null)
+            if (homeDirThunderbird != null)
             {
                 System.Diagnostics.Process processMail = new System.Diagnostics.Process();
 
@@ -1121,10 +1121,10 @@ namespace METEL
                             giorno = "0" + giorno;
                         for (int l = 1; l <= 9; l++)
                         {
-                            string fileIniFile = m_dir + @"CARRELLI\" + m_RagioneSociale + " - Carrello_" + anno + "_" + mese + "_" + giorno + "_" + l.ToString() + ".xls";
-                            if (File.Exists(fileIniFile))
+                            string nomeFileCarrello = m_dir + @"CARRELLI\" + m_RagioneSociale + " - Carrello_" + anno + "_" + mese + "_" + giorno + "_" + l.ToString() + ".xls";
+                            if (File.Exists(nomeFileCarrello))
                             {
-                                cbCarrelli.Items.Add(fileIniFile);
+                                cbCarrelli.Items.Add(nomeFileCarrello);
                             }
                         }
                     }
@@ -1213,8 +1213,8 @@ namespace METEL
                     {
                         html.StampaIntestazioneParziale(fw, titolo, iTipoOfferta);
                     }
-                    double partialparziale = html.StampaHTMLParziale(fw, listaCodiciParziale, iTipoOfferta, titolo);
-                    html.StampaTotale(fw, titolo, partialparziale.ToString("F2"), iTipoOfferta);
+                    double totaleParziale = html.StampaHTMLParziale(fw, listaCodiciParziale, iTipoOfferta, titolo);
+                    html.StampaTotale(fw, titolo, totaleParziale.ToString("F2"), iTipoOfferta);
                     bIsFine = true;
 
                     listaCodiciParziale.Clear();
@@ -1239,8 +1239,8 @@ namespace METEL
                 {
                     html.StampaIntestazioneParziale(fw, titolo, iTipoOfferta);
                 }
-                double partialparziale = html.StampaHTMLParziale(fw, listaCodiciParziale, iTipoOfferta, titolo);
-                html.StampaTotale(fw, titolo, partialparziale.ToString("F2"), iTipoOfferta);
+                double totaleParziale = html.StampaHTMLParziale(fw, listaCodiciParziale, iTipoOfferta, titolo);
+                html.StampaTotale(fw, titolo, totaleParziale.ToString("F2"), iTipoOfferta);
             }
             else
             {
