@@ -312,8 +312,8 @@ namespace PFS2021
             MyBook = MyApp.Workbooks.Open(path);
             MySheet = MyBook.Sheets[1]; // Excel sheets are 1-indexed
 
-            int i = 1 + 2;
-            bool nseJeader = true;
+            int i = 3;
+            bool isHeader = true;
 
             campi.vet = new List<string>();
 
@@ -492,13 +492,13 @@ namespace PFS2021
 
                 // The header row is stored in lista but gets no combo entry, so combo index k
                 // refers to lista[k + 1].
-                if (!nseJeader)
+                if (!isHeader)
                 {
                     cbFattura.Items.Add("Fatt. " + d.vet[iData] + " - " + d.vet[iSKU]);
                 }
                 else
                 {
-                    nseJeader = false;
+                    isHeader = false;
                 }
                 
                 i++;
@@ -507,18 +507,18 @@ namespace PFS2021
             lwListaFatture.Items.Clear(); 
 
             listaFatture.Clear();
-            i = 1 + 2;
+            i = 3;
             int id = 0;
             // Second pass builds the typed rows for the list view, reading fixed columns B to N
             // rather than the header indexes found above, so the sheet layout must match these
             // positions. It scans up to row 249 whatever the first pass found.
             while (i < 250)
             {
-                // nseJeader is already false after the first pass, so this branch only runs if no
+                // isHeader is already false after the first pass, so this branch only runs if no
                 // data row was read; then it skips one turn without moving i.
-                if (nseJeader)
+                if (isHeader)
                 {
-                    nseJeader = false;
+                    isHeader = false;
                     continue;
                 }
                 
@@ -619,8 +619,8 @@ namespace PFS2021
             MyBook = MyApp.Workbooks.Open(path);
             MySheet = MyBook.Sheets[1]; // Excel sheets are 1-indexed
 
-            int i = 1 + 2;
-            bool nseJeader = true;
+            int i = 3;
+            bool isHeader = true;
 
             campi1.vet = new List<string>();
 
@@ -782,13 +782,13 @@ namespace PFS2021
 
                 lista.Add(d);
 
-                if (!nseJeader)
+                if (!isHeader)
                 {
                     cbFattura1.Items.Add("Tratt. " + d.vet[iData1] + " - " + d.vet[iSKU1]);
                 }
                 else
                 {
-                    nseJeader = false;
+                    isHeader = false;
                 }
 
                 i++;
@@ -797,13 +797,13 @@ namespace PFS2021
             lwListaTrattamenti.Items.Clear();
 
             listaTrattamenti.Clear();
-            i = 1 + 2;
+            i = 3;
             int id = 0;
             while (i < 250)
             {
-                if (nseJeader)
+                if (isHeader)
                 {
-                    nseJeader = false;
+                    isHeader = false;
                     continue;
                 }
 
