@@ -150,7 +150,7 @@ namespace PFS2021
             // m_dir is the folder above the "\bin" part of the executable path, ending in a
             // backslash; it needs "\bin" in the path, or LastIndexOf gives -1 and m_dir becomes
             // empty.
-            m_dir = string.Format(@"{0}", exe.Substring(0, exe.LastIndexOf(@"\bin") + 1));
+            m_dir = exe.Substring(0, exe.LastIndexOf(@"\bin") + 1);
             Form_Load();
         }
 
@@ -232,8 +232,7 @@ namespace PFS2021
             grid.Height = SystemParameters.WorkArea.Height - 40;
             
             lwListaFatture.Height = (SystemParameters.WorkArea.Height - 200) / 2;
-            // Height minus itself is zero, so the top margin stays 170.
-            lwListaFatture.Margin = new Thickness(30, 170 + lwListaFatture.Height - lwListaFatture.Height, 30, 0);
+            lwListaFatture.Margin = new Thickness(30, 170, 30, 0);
             
             lwListaTrattamenti.Height = (SystemParameters.WorkArea.Height - 200) / 2; 
             // Puts the treatment list below the invoice list, with a 10 pixel gap.
@@ -255,7 +254,7 @@ namespace PFS2021
             bool? userClickedOK = openFileDialog1.ShowDialog();
             if (userClickedOK == true)
             {
-                return (openFileDialog1.FileName).ToString();
+                return openFileDialog1.FileName;
             }
             else
                 return string.Empty;
@@ -272,7 +271,7 @@ namespace PFS2021
             bool? userClickedOK = openFileDialog1.ShowDialog();
             if (userClickedOK == true)
             {
-                return (openFileDialog1.FileName).ToString();
+                return openFileDialog1.FileName;
             }
             else
                 return string.Empty;
@@ -921,7 +920,6 @@ namespace PFS2021
         /// </summary>
         public string CalcolaGiacenzaDiMagazzino(string sku)
         {
-            string rimanenza = string.Empty;
             double qtaTot = 0;
             
             for (int i = 0; i < data.Count; i++)
@@ -961,14 +959,11 @@ namespace PFS2021
                     }
                 }
             }
-            rimanenza = qtaTot.ToString("F3");
-            return rimanenza;
+            return qtaTot.ToString("F3");
         }
 
         public string GetUM(string sku)
         {
-            string um = string.Empty;
-            
             for (int i = 0; i < data.Count; i++)
             {
                 if (data[i].vet[iSKU].Equals(sku))
