@@ -29,7 +29,7 @@ namespace R2020
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             // Keeps BaseDirectory up to and including its last backslash, so file names can be
             // appended directly.
-            m_dir = $"{dir.Substring(0, dir.LastIndexOf(@"\") + 1)}";
+            m_dir = dir.Substring(0, dir.LastIndexOf(@"\") + 1);
             lista = new List<string>();
             cbMisteri.Items.Add("Misteri Gloriosi");
             cbMisteri.Items.Add("Misteri Gaudiosi");
@@ -169,7 +169,6 @@ namespace R2020
             // to -1.
             if (!File.Exists(fileRosario)) return 0;
             StreamReader reader = new StreamReader(fileRosario, true);
-            if (reader is null) return 0;
             int ret = 0;
             // The count goes up before the blank-line check, so a stopping blank line is counted
             // but not stored. For example, 10 lines then a blank gives ret 11 and lista.Count 10.
@@ -291,7 +290,7 @@ namespace R2020
             int ind = (int)slPosition.Value;
             // Clamps the position into 1..Count.
             if (ind < 1) ind = 1;
-            if (ind > lista.Count) ind = (lista.Count);
+            if (ind > lista.Count) ind = lista.Count;
             // Reached when lista is empty, so no line is shown.
             if (ind < 1) return;
             tbDisplay.Text = lista[ind - 1];
